@@ -1,10 +1,9 @@
-#define USE_CSHARP_SQLITE
-
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using SQLite;
 
 #if NETFX_CORE
 using SQLite.Net.Interop;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using SQLite4Unity3d;
+using SQLite;
 using System.Linq;
 using System;
 using UnityEngine.SceneManagement;

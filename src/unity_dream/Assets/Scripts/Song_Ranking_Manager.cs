@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using SQLite4Unity3d;
+using SQLite;
 using System.Linq;
 using System;
 using UnityEngine.SceneManagement;
