@@ -543,7 +543,7 @@ public class BeatManager : MonoBehaviour
 
     private float checkmixtime_track2_step1()
     {
-        return checkMixEndTime(0);
+        return checkMixEndTime(1);
     }
 
     void FixedUpdate()
