@@ -63,7 +63,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public float distance;
     }
 
     public static class Physics
@@ -90,7 +89,7 @@ namespace UnityEngine
                     far = Math.Min(far, Math.Max(t1, t2));
                 }
                 if (near <= far)
-                    hits.Add(new RaycastHit { collider = box, distance = near });
+                    hits.Add(new RaycastHit { collider = box });
             }
             return hits.ToArray();
         }

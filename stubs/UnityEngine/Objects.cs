@@ -36,11 +36,6 @@ namespace UnityEngine
             Engine.doomed.Add((GameObject)obj);
         }
 
-        public static T FindObjectOfType<T>()
-        {
-            return Engine.Find<T>().FirstOrDefault();
-        }
-
         static GameObject Copy(GameObject original, string name, Transform parent, Dictionary<Object, Object> map)
         {
             var copy = new GameObject(name) { tag = original.tag, activeSelf = original.activeSelf };
