@@ -68,9 +68,9 @@ public static class Program
         switch (w[0])
         {
             case "":
+                break;
             case "show":
-                if (w[0] == "show")
-                    Show();
+                Show();
                 break;
             case "type":
                 Frame(() => GameObject.Find(w[1]).GetComponent<InputField>().text = string.Join(" ", w.Skip(2)));
@@ -228,7 +228,7 @@ public static class Program
     {
         var songs = Add<Selectsongmanager>("Selectsongmanager");
         songs.songbook = songbook;
-        songs.cover = songbook.Select(s => new Texture { name = JsonUtility.FromJson<Songnote>(s.text).filename }).ToArray();
+        songs.cover = songfiles.Select(s => new Texture { name = s.name }).ToArray();
         var prefab = Obj("song", null, false);
         prefab.AddComponent<Button>();
         var row = prefab.AddComponent<Selectsong_controller>();
