@@ -376,6 +376,7 @@ public static class Program
         {
             var note = Add<BeatMove>("note " + (i + 1));
             note.beatspeed = 2;
+            note.note = (i + 1).ToString();
             note.gameObject.tag = "Note";
             note.gameObject.AddComponent<BoxCollider>();
             note.transform.localPosition = new Vector3(i * 3, 0, 0);

@@ -53,6 +53,8 @@ public class GameTests : Play
 
         Run("BeatManager.changeTrackChannel 0.75");
         Assert.Equal(0.5f, beat.audiosources[1].volume, 3);
+        Run("BeatManager.changeTrackChannel 0.25");
+        Assert.Equal(1, beat.audiosources[1].volume, 3);
         Run("BeatManager.forwardTrack 1");
         Assert.Equal(12, GameObject.Find("cd 2").transform.localEulerAngles.z, 3);
     }
@@ -96,6 +98,9 @@ public class GameTests : Play
         Assert.True(ScoreManager.instance.effectbonus);
         Run("release", "mouse 300 100", "wait 0.1");
         Assert.Equal(90, GameObject.Find("knob").transform.localEulerAngles.z, 3);
+        Run("mouse 300 300", "KnobController.OnPointerDown", "mouse 500 300", "wait 0.1");
+        Assert.Equal(0, effect.volume, 3);
+        Assert.False(ScoreManager.instance.effectbonus);
     }
 
     [Fact]

@@ -19,6 +19,8 @@ public class BeatMove : MonoBehaviour
 
     public void hited(string note)
     {
+        if(note != this.note)
+            return;
         alive = false;
         Destroy(this.gameObject);
     }

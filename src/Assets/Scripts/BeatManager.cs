@@ -303,9 +303,11 @@ public class BeatManager : MonoBehaviour
 
         // assign channel volumes
         channelVolumes[track] = 1 - Mathf.Abs(channelValue * 2);
+        channelVolumes[1 - track] = 1;
 
-        // current track apply volume
+        // both tracks apply volume
         applyVolume(track);
+        applyVolume(1 - track);
     }
 
     private void applyVolume(int track)

@@ -57,6 +57,10 @@ public class SoundEffectcontroller : MonoBehaviour
                 
                     ScoreManager.instance.effectbonus = (manager.songtracks[0].ineffectrange(manager.audiosources[0].time) || manager.songtracks[1].ineffectrange(manager.audiosources[1].time));
                 }
+                else
+                {
+                    ScoreManager.instance.effectbonus = false;
+                }
         
         }
 
