@@ -317,14 +317,14 @@ public class BeatManager : MonoBehaviour
 
     public void changeBpmTrack1(float value)
     {
-        float changedValue = (float)value / (float)songtracks[0].bpm;
+        float changedValue = value / songtracks[0].bpm;
         audiosources[0].pitch = 1 + changedValue;
         bpmText[0].text = (songtracks[0].bpm + Mathf.RoundToInt(value)).ToString();
     }
 
     public void changeBpmTrack2(float value)
     {
-        float changedValue = (float)value / (float)songtracks[1].bpm;
+        float changedValue = value / songtracks[1].bpm;
         audiosources[1].pitch = 1 + changedValue;
         bpmText[1].text = (songtracks[1].bpm + Mathf.RoundToInt(value)).ToString();
     }

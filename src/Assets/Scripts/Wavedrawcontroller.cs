@@ -148,7 +148,7 @@ public class Wavedrawcontroller : MonoBehaviour
 
     public void markStartTrack1(){
         for(int i=0; i<track1waveforms.Length; i++){
-            float circyIdx = (float)i / (float)track1waveforms.Length;
+            float circyIdx = (float)i / track1waveforms.Length;
             float markStartTime = BeatManager.instance.songtracks[1].current_mixstarttime + 0.2f;
             float len = BeatManager.instance.audiosources[0].clip.length;
             float width = 0.01f;
@@ -188,7 +188,7 @@ public class Wavedrawcontroller : MonoBehaviour
 
     public void markStartTrack2(){
         for(int i=0; i<track2waveforms.Length; i++){
-            float circyIdx = (float)i / (float)track2waveforms.Length;
+            float circyIdx = (float)i / track2waveforms.Length;
             float markStartTime = BeatManager.instance.songtracks[0].current_mixstarttime + 0.2f;
             float len = BeatManager.instance.audiosources[1].clip.length;
             float width = 0.01f;

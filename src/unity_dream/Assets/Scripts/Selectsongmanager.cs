@@ -47,7 +47,7 @@ public class Selectsongmanager : MonoBehaviour {
         for (int i = 0; i < songnotebook.Length; i++)
         {
 
-            GameObject newobj = (GameObject)Instantiate(songPrefab);
+            GameObject newobj = Instantiate(songPrefab);
             newobj.transform.SetParent(parent.transform);
             newobj.SetActive(true);
 

@@ -91,7 +91,7 @@ public class Song_Ranking_Manager : MonoBehaviour {
         int b = 0;
         foreach (var rank in Ranking)
         {
-            GameObject newobj = (GameObject)Instantiate(RankPrefab);
+            GameObject newobj = Instantiate(RankPrefab);
             newobj.transform.SetParent(parent.transform);
             newobj.SetActive(true);
 
