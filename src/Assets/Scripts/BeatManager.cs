@@ -260,8 +260,7 @@ public class BeatManager : MonoBehaviour
 
     public void forwardTrack(int track)
     {
-        float time = audiosources[track].time;
-        audiosources[track].time = time + timeStep;
+        audiosources[track].time += timeStep;
         cdRotations[track].rotateForward(timeStep);
 
         checkstartscorecolor(track);
@@ -269,8 +268,7 @@ public class BeatManager : MonoBehaviour
 
     public void backwardTrack(int track)
     {
-        float time = audiosources[track].time;
-        float newtime = time - timeStep;
+        float newtime = audiosources[track].time - timeStep;
         if (newtime < 0)
         {
             newtime = 0;

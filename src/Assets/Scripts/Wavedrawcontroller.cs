@@ -62,9 +62,7 @@ public class Wavedrawcontroller : MonoBehaviour
 
     {
 
-        int totalLineNum;
-
-        totalLineNum = Mathf.CeilToInt(screenWidth / lineWidth) * 2;
+        int totalLineNum = Mathf.CeilToInt(screenWidth / lineWidth) * 2;
 
         wave1Lines = new LineRenderer[totalLineNum];
         wave2Lines = new LineRenderer[totalLineNum];
@@ -72,9 +70,7 @@ public class Wavedrawcontroller : MonoBehaviour
         for (int i = 0; i < totalLineNum; i++)
         {
 
-            float posX;
-
-            posX = i * lineWidth;
+            float posX = i * lineWidth;
 
             var wave1 = Instantiate(wave1Prefab, Vector3.zero, Quaternion.identity);
             wave1.SetActive(true);

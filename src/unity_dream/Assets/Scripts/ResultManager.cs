@@ -26,16 +26,14 @@ public class ResultManager : MonoBehaviour {
         score = PlayerPrefs.GetFloat("SCORE");
         songId = PlayerPrefs.GetString("SONG_ID");
         
-        string dbpath = string.Empty;
         string dbname = "GameDJ.db";
-        string dbpaths = string.Format("{0}/{1}", Application.persistentDataPath, dbname);
-        if (!File.Exists(dbpaths))
+        string dbpath = string.Format("{0}/{1}", Application.persistentDataPath, dbname);
+        if (!File.Exists(dbpath))
         {
             WWW loadDB = new WWW ("jar:file://" + Application.dataPath + "!/assets/" + dbname);
             while (!loadDB.isDone) {}
-            File.WriteAllBytes(dbpaths,loadDB.bytes);
+            File.WriteAllBytes(dbpath,loadDB.bytes);
         }
-        dbpath = dbpaths;
        
         Connection = new SQLiteConnection(dbpath,SQLiteOpenFlags.ReadWrite,false);
         
