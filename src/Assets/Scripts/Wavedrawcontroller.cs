@@ -118,7 +118,7 @@ public class Wavedrawcontroller : MonoBehaviour
 
     void loadTrack1()
     {
-        // 1. Generate waveforms of sample
+        // Generate waveforms of sample
         // When measuring amplitude in a sound wave, a higher amplitude means the sound is louder.
 
         AudioClip track = BeatManager.instance.audiosources[0].clip;
@@ -144,13 +144,13 @@ public class Wavedrawcontroller : MonoBehaviour
 
     public void markStartTrack1(){
         for(int i=0; i<track1waveforms.Length; i++){
-            float circyIdx = (float)i / track1waveforms.Length;
+            float position = (float)i / track1waveforms.Length;
             float markStartTime = BeatManager.instance.songtracks[1].current_mixstarttime + 0.2f;
             float len = BeatManager.instance.audiosources[0].clip.length;
             float width = 0.01f;
             float searchStart = (markStartTime - width) / len;
             float searchEnd = (markStartTime + width) / len;
-            if(circyIdx > searchStart && circyIdx < searchEnd){
+            if(position > searchStart && position < searchEnd){
                 track1waveforms[i] = -1f;
             }
         }
@@ -158,7 +158,7 @@ public class Wavedrawcontroller : MonoBehaviour
 
     void loadTrack2()
     {
-        // 1. Generate waveforms of sample
+        // Generate waveforms of sample
         // When measuring amplitude in a sound wave, a higher amplitude means the sound is louder.
 
         AudioClip track = BeatManager.instance.audiosources[1].clip;
@@ -184,13 +184,13 @@ public class Wavedrawcontroller : MonoBehaviour
 
     public void markStartTrack2(){
         for(int i=0; i<track2waveforms.Length; i++){
-            float circyIdx = (float)i / track2waveforms.Length;
+            float position = (float)i / track2waveforms.Length;
             float markStartTime = BeatManager.instance.songtracks[0].current_mixstarttime + 0.2f;
             float len = BeatManager.instance.audiosources[1].clip.length;
             float width = 0.01f;
             float searchStart = (markStartTime - width) / len;
             float searchEnd = (markStartTime + width) / len;
-            if(circyIdx > searchStart && circyIdx < searchEnd){
+            if(position > searchStart && position < searchEnd){
                 track2waveforms[i] = -1f;
             }
         }
@@ -211,12 +211,12 @@ public class Wavedrawcontroller : MonoBehaviour
 
             LineRenderer lineRenderer = wave1Lines[i];
             float posX = i * lineWidth;
-			float valXmax = 0f;
+			float valYmax = 0f;
 
             if (index + i < 0){
-				valXmax = Mathf.Lerp(middleLineY + 0.01f, lineY.y, 0);
+				valYmax = Mathf.Lerp(middleLineY + 0.01f, lineY.y, 0);
             } else {
-				valXmax = Mathf.Lerp(middleLineY + 0.01f, lineY.y, track1waveforms[index + i] / track1Peak);
+				valYmax = Mathf.Lerp(middleLineY + 0.01f, lineY.y, track1waveforms[index + i] / track1Peak);
 				isSwap = (track1waveforms[index + i] == -1f);
             }
 
@@ -225,7 +225,7 @@ public class Wavedrawcontroller : MonoBehaviour
                 wave1Swap.SetPosition(1, new Vector3(-screenWidth + posX, lineY.y, -1f)); // 2nd Pos : top
             }else{
                 lineRenderer.SetPosition(0, new Vector3(-screenWidth + posX, middleLineY, 0f));
-                lineRenderer.SetPosition(1, new Vector3(-screenWidth + posX, valXmax, 0f)); // 2nd Pos : top
+                lineRenderer.SetPosition(1, new Vector3(-screenWidth + posX, valYmax, 0f)); // 2nd Pos : top
             }
         }
 
@@ -246,12 +246,12 @@ public class Wavedrawcontroller : MonoBehaviour
 
             LineRenderer lineRenderer = wave2Lines[i];
             float posX = i * lineWidth;
-            float valXmin;
+            float valYmin;
 
             if (index + i < 0){
-				valXmin = Mathf.Lerp(middleLineY - 0.01f, lineY.x, 0);
+				valYmin = Mathf.Lerp(middleLineY - 0.01f, lineY.x, 0);
             } else {
-				valXmin = Mathf.Lerp(middleLineY - 0.01f, lineY.x, track2waveforms[index + i] / track2Peak);
+				valYmin = Mathf.Lerp(middleLineY - 0.01f, lineY.x, track2waveforms[index + i] / track2Peak);
                 isSwap = (track2waveforms[index + i] == -1f);
             }
 
@@ -260,7 +260,7 @@ public class Wavedrawcontroller : MonoBehaviour
                 wave2Swap.SetPosition(1, new Vector3(-screenWidth + posX, lineY.x, -1f)); // 2nd Pos : bottom
             }else{
                 lineRenderer.SetPosition(0, new Vector3(-screenWidth + posX, middleLineY, 0f));
-                lineRenderer.SetPosition(1, new Vector3(-screenWidth + posX, valXmin, 0f)); // 2nd Pos : bottom
+                lineRenderer.SetPosition(1, new Vector3(-screenWidth + posX, valYmin, 0f)); // 2nd Pos : bottom
             }
         }
 

@@ -50,8 +50,8 @@ public class learnManager : MonoBehaviour
     IEnumerator runtext()
     {
         isplay = true;
-        int word = dialogs[currentdialog].Length;
-        for (int i = 0; i < word; i++)
+        int length = dialogs[currentdialog].Length;
+        for (int i = 0; i < length; i++)
         {
             if (!isplay)
                 break;

@@ -56,13 +56,13 @@ public class Song_Ranking_Manager : MonoBehaviour {
     {
         string mode;
 
-        int levelsett = PlayerPrefs.GetInt("level");
-        if (levelsett == 1)
+        int level = PlayerPrefs.GetInt("level");
+        if (level == 1)
         {
             mode = "EASY";
 
         }
-        else if (levelsett == 2)
+        else if (level == 2)
         {
             mode = "NOMAL";
 
