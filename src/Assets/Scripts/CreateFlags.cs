@@ -3,8 +3,6 @@ using System;
 
 
 using SQLite4Unity3d;
-#if !UNITY_EDITOR
-#endif
 
 namespace SQLite4Unity3d
 {
